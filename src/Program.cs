@@ -13,6 +13,8 @@ public class Program
             // FormTagHelper leaves out the token when a form names its own action, as the contact form does.
             .InitializeTagHelper<FormTagHelper>((form, _) => form.Antiforgery = true);
         builder.Services.AddSingleton<Horario>();
+        builder.Services.AddSingleton<Ventas>();
+        builder.Services.AddSingleton<PasarelaPago>();
 
         var app = builder.Build();
         app.UseStaticFiles();
