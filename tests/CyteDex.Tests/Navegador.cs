@@ -31,6 +31,8 @@ public class Navegador : IAsyncLifetime
     public async Task<IPage> Pagina()
     {
         var pagina = await chromium.NewPageAsync(new() { ViewportSize = new() { Width = 1280, Height = 900 } });
+        // Lo que no es del sitio (las CDN de la página) falla al instante, como sin red.
+        await pagina.RouteAsync(url => !url.StartsWith(direccion), ruta => ruta.AbortAsync());
         await pagina.GotoAsync(direccion + "/");
         return pagina;
     }
