@@ -4,7 +4,8 @@ using static Microsoft.Playwright.Assertions;
 
 namespace CyteDex.Tests;
 
-public class CompraNavegadorTests(Navegador navegador) : IClassFixture<Navegador>
+[Collection("Navegador")]
+public class CompraNavegadorTests(Navegador navegador)
 {
     private static async Task BuscarViaje(IPage pagina, string fecha, string? regreso = null)
     {

@@ -2,7 +2,8 @@ using Microsoft.Playwright;
 
 namespace CyteDex.Tests;
 
-public class ContactoNavegadorTests(Navegador navegador) : IClassFixture<Navegador>
+[Collection("Navegador")]
+public class ContactoNavegadorTests(Navegador navegador)
 {
     [Fact]
     public async Task El_formulario_de_contacto_se_envia_desde_la_pagina()

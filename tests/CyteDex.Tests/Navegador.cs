@@ -44,3 +44,8 @@ public class Navegador : IAsyncLifetime
         Sitio.Dispose();
     }
 }
+
+[CollectionDefinition("Navegador")]
+public class ColeccionNavegador : ICollectionFixture<Navegador>
+{
+}
