@@ -10,7 +10,7 @@ public class Program
         var builder = WebApplication.CreateBuilder(args);
         builder.Services.AddControllersWithViews()
             .AddJsonOptions(o => o.JsonSerializerOptions.PropertyNamingPolicy = null)
-            // FormTagHelper leaves out the token when a form names its own action, as the contact form does.
+            // FormTagHelper omite el token cuando el formulario trae su propia action, como el de contacto.
             .InitializeTagHelper<FormTagHelper>((form, _) => form.Antiforgery = true);
         builder.Services.AddSingleton<Horario>();
         builder.Services.AddSingleton<Ventas>();

@@ -1,5 +1,5 @@
-// Stand-in for the card / PayPal / PayNet payment gateway, a billing service that is not rebuilt here.
-// It charges nothing and always answers unpaid; only a test's own code may set Aprueba.
+// Sustituto de la pasarela de pago (MasterCard, PayPal, PayNet), un servicio de cobro que aquí no existe.
+// No cobra nada y siempre responde que el pago no se hizo; solo una prueba puede poner Aprueba.
 namespace CyteDex;
 
 public class PasarelaPago

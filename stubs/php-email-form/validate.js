@@ -1,7 +1,8 @@
 /*
- * Stand-in for the page template's contact-form script (assets/vendor/php-email-form/validate.js),
- * which no package registry serves. It does what the page expects of it: sends every form with
- * class "php-email-form" by fetch and shows its .loading, .sent-message or .error-message.
+ * Sustituto del script del formulario de contacto de la plantilla de la página
+ * (assets/vendor/php-email-form/validate.js), que ningún registro de paquetes sirve. Hace lo que la
+ * página espera de él: envía con fetch cada formulario con clase "php-email-form" y muestra su
+ * .loading, .sent-message o .error-message.
  */
 (function () {
   "use strict";
