@@ -5,7 +5,7 @@ namespace CyteDex.Models;
 // Boletos vendidos y suscriptores del boletín, en el archivo que nombra el ajuste "Ventas".
 public class Ventas
 {
-    public static readonly string[] MetodosPago = ["MasterCard", "PayPal", "PayNet"];
+    private static readonly string[] MetodosPago = ["MasterCard", "PayPal", "PayNet"];
 
     private class Archivo
     {

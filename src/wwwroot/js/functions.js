@@ -317,7 +317,7 @@ function PrepararPago() {
 
 // Vacía ambos asistentes y los deja en su primer paso.
 function Reiniciar() {
-  ["Salidas", "Corridas", "SelectBoletos", "Asientos", "SeleccionAsiento", "SeleccionarPiso", "Autobus", "SeleccionAsientos", "MetodoPagoV"]
+  ["Salidas", "Corridas", "SelectBoletos", "Asientos", "SeleccionAsiento", "SeleccionarPiso", "Autobus", "SeleccionAsientos", "MetodoPago"]
     .forEach(function (id) {
       ["", "V", "V2", "R"].forEach(function (s) { if ($id(id + s)) $id(id + s).replaceChildren(); });
     });
