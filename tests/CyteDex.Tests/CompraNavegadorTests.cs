@@ -99,9 +99,12 @@ public class CompraNavegadorTests(Navegador navegador)
         var salidas = pagina.Locator("#Corridas .corrida strong");
         await Expect(salidas).ToHaveTextAsync(["07:00", "22:30"]);
 
-        await pagina.Locator("#ModalBusqueda input[name=order]").Nth(0).CheckAsync();
+        await pagina.CheckAsync("#ModalBusqueda input[name=order][value=Precio]");
         await Expect(salidas).ToHaveTextAsync(["22:30", "07:00"]);
-        await pagina.Locator("#ModalBusqueda input[name=order]").Nth(6).CheckAsync();
+        await pagina.CheckAsync("#ModalBusqueda input[name=horario][value=Noche]");
+        await Expect(salidas).ToHaveTextAsync(["22:30"]);
+        await Expect(pagina.Locator("#ModalBusqueda input[value=Precio]")).ToBeCheckedAsync();
+        await pagina.CheckAsync("#ModalBusqueda input[name=order][value=Salida]");
         await Expect(salidas).ToHaveTextAsync(["22:30"]);
     }
 

@@ -143,21 +143,23 @@ function MostrarCorridas(corridas) {
   });
 }
 
-// Los radios "order" de ambos diálogos actúan según la etiqueta que tienen al lado.
+// El orden ("order") y el horario ("horario") elegidos en el diálogo abierto se aplican juntos.
 var horarios = { "Madrugada": [0, 6], "Mañana": [6, 12], "Tarde": [12, 18], "Noche": [18, 24] };
 var ordenes = {
   "Precio": function (a, b) { return a.Precio - b.Precio; },
-  "Duración": function (a, b) { return a.Duracion - b.Duracion; },
-  "Hora de Salida": function (a, b) { return a.Salida.localeCompare(b.Salida); }
+  "Duracion": function (a, b) { return a.Duracion - b.Duracion; },
+  "Salida": function (a, b) { return a.Salida.localeCompare(b.Salida); }
 };
 
-function OrdenarCorridas(etiqueta) {
+function OrdenarCorridas() {
+  var orden = dialogo().querySelector("input[name=order]:checked");
+  var horario = dialogo().querySelector("input[name=horario]:checked");
   var corridas = estado.corridas.slice();
-  if (ordenes[etiqueta]) corridas.sort(ordenes[etiqueta]);
-  if (horarios[etiqueta]) {
+  if (orden) corridas.sort(ordenes[orden.value]);
+  if (horario) {
     corridas = corridas.filter(function (c) {
       var hora = parseInt(c.Salida, 10);
-      return hora >= horarios[etiqueta][0] && hora < horarios[etiqueta][1];
+      return hora >= horarios[horario.value][0] && hora < horarios[horario.value][1];
     });
   }
   MostrarCorridas(corridas);
@@ -321,7 +323,7 @@ function Reiniciar() {
     .forEach(function (id) {
       ["", "V", "V2", "R"].forEach(function (s) { if ($id(id + s)) $id(id + s).replaceChildren(); });
     });
-  document.querySelectorAll("input[name=order], input[name=metodo_pago]").forEach(function (r) { r.checked = false; });
+  document.querySelectorAll("input[name=order], input[name=horario], input[name=metodo_pago]").forEach(function (r) { r.checked = false; });
   ["step1", "paso1"].forEach(function (id) { bootstrap.Tab.getOrCreateInstance($id(id + "-tab")).show(); });
 }
 
@@ -367,10 +369,8 @@ function BuscarTicket() {
   buscar.onclick = function () { bootstrap.Modal.getOrCreateInstance($id("ModalMovil")).show(); };
   $id("FormTicket").append(buscar);
 
-  document.querySelectorAll("input[name=order]").forEach(function (radio) {
-    radio.addEventListener("change", function () {
-      OrdenarCorridas(radio.closest(".row").querySelector("p").textContent.trim());
-    });
+  document.querySelectorAll("input[name=order], input[name=horario]").forEach(function (radio) {
+    radio.addEventListener("change", OrdenarCorridas);
   });
 
   fetch("/Home/Destinos").then(function (r) { return r.json(); }).then(function (destinos) {
